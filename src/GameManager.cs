@@ -21,7 +21,9 @@ public class GameManager : MonoBehaviour
         Offense,
         Defense,
         Bomb,
-        RandomRumble
+        RandomRumble,
+        Normal,
+        charCustom
     }
     public _GameMode _myGameMode;
 

@@ -106,7 +106,7 @@ public class PlayerControls : MonoBehaviour
         // Update.
         if (_myRigidBody != null)
         {
-            if (_isCustomizing || _gameManager._myGameMode == GameManager.GameMode.charCustom)
+            if (_isCustomizing || _gameManager._myGameMode == GameManager._GameMode.charCustom)
             {
                 _myRigidBody.isKinematic = true;
             }
@@ -115,7 +115,7 @@ public class PlayerControls : MonoBehaviour
                 _myRigidBody.isKinematic = false;
             }
         }
-        if (_isReady || _gameManager._myGameMode == GameManager.GameMode.charCustom)
+        if (_isReady || _gameManager._myGameMode == GameManager._GameMode.charCustom)
         {
             _readyButton.gameObject.SetActive(false);
         }
@@ -139,7 +139,7 @@ public class PlayerControls : MonoBehaviour
         }
         // Button handling is skipped in the game-wide customisation mode, and while stunned; stick
         // movement still runs in that mode but not while stunned.
-        if (!_isStun && _gameManager._myGameMode != GameManager.GameMode.charCustom)
+        if (!_isStun && _gameManager._myGameMode != GameManager._GameMode.charCustom)
         { // Keys
             GetGamePadKeys((int)_myPlayerIndex);
         }
@@ -162,7 +162,7 @@ public class PlayerControls : MonoBehaviour
         {
             if (_gameManager._players[i] != null)
             {
-                if (_gameManager._myGameMode != GameManager.GameMode.charCustom)
+                if (_gameManager._myGameMode != GameManager._GameMode.charCustom)
                 { // A Buttons and co
                     ButtonA(i);
                     ButtonY(i);
@@ -171,12 +171,12 @@ public class PlayerControls : MonoBehaviour
 
                 // Class cycling and the D-pad run before the game starts in any class mode, and
                 // after the start only in CLASSIC mode.
-                if (_gameManager._classMode == GameManager.ClassMode.CLASSIC || !_gameManager._isGameStarted)
+                if (_gameManager._classMode == GameManager._ClassMode.Free || !_gameManager._isGameStarted)
                 {
                     ButtonLTrigger(i);
                     ButtonRTrigger(i);
                 }
-                if (_gameManager._classMode == GameManager.ClassMode.CLASSIC || !_gameManager._isGameStarted)
+                if (_gameManager._classMode == GameManager._ClassMode.Free || !_gameManager._isGameStarted)
                 {
                     ButtonDPadUp(i);
                     ButtonDPadDown(i);
@@ -668,7 +668,7 @@ public class PlayerControls : MonoBehaviour
         if (_gameManager._inputManager.Pressed(currY, prevY))
         {
             // Ready can only be toggled before the timer starts and outside customisation mode.
-            if (_gameManager._myGameMode != GameManager.GameMode.charCustom && !_gameManager._isTimerStarted)
+            if (_gameManager._myGameMode != GameManager._GameMode.charCustom && !_gameManager._isTimerStarted)
             {
                 _isReady = !_isReady;
             }
@@ -755,7 +755,7 @@ public class PlayerControls : MonoBehaviour
             {
                 GetComponentInChildren<CharacterCustomisation>().ChangeHead();
             }
-            else if (_gameManager._classMode == GameManager.ClassMode.CLASSIC)
+            else if (_gameManager._classMode == GameManager._ClassMode.Free)
             {
                 ChangeClass(i, 0);
             }
@@ -777,7 +777,7 @@ public class PlayerControls : MonoBehaviour
             {
                 GetComponentInChildren<CharacterCustomisation>().ChangeMaterial();
             }
-            else if (_gameManager._classMode == GameManager.ClassMode.CLASSIC)
+            else if (_gameManager._classMode == GameManager._ClassMode.Free)
             {
                 ChangeClass(i, 3);
             }
@@ -799,7 +799,7 @@ public class PlayerControls : MonoBehaviour
             {
                 GetComponentInChildren<CharacterCustomisation>().ChangeRHWeapon();
             }
-            else if (_gameManager._classMode == GameManager.ClassMode.CLASSIC)
+            else if (_gameManager._classMode == GameManager._ClassMode.Free)
             {
                 ChangeClass(i, 2);
             }
@@ -821,7 +821,7 @@ public class PlayerControls : MonoBehaviour
             {
                 GetComponentInChildren<CharacterCustomisation>().ChangeLHWeapon();
             }
-            else if (_gameManager._classMode == GameManager.ClassMode.CLASSIC)
+            else if (_gameManager._classMode == GameManager._ClassMode.Free)
             {
                 ChangeClass(i, 1);
             }

@@ -1,0 +1,37 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in keeps one scene and one clock, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Drives the host as a person would, a typed line at a time, from a fresh start.
+/// </summary>
+public abstract class Play
+{
+    protected Play()
+    {
+        Program.Start();
+    }
+
+    protected static string Do(params string[] lines) => string.Concat(lines.Select(Program.Do));
+
+    // The game scene with the given pads connected and their players spawned.
+    protected static void Game(int pads)
+    {
+        Do("wait 1.5");
+        for (int i = 1; i <= pads; i++)
+        {
+            Do("pad " + i + " connect");
+        }
+        Do("wait 0.1");
+    }
+
+    protected static GameManager Gm => Scenes.Game;
+
+    protected static PlayerControls Player(int slot) => Gm._players[slot].GetComponent<PlayerControls>();
+
+    protected static T Find<T>(string name) where T : Component =>
+        Engine.objects.First(go => go.name == name).GetComponent<T>();
+}
