@@ -28,6 +28,15 @@ public abstract class Play
         Do("wait 0.1");
     }
 
+    // Each pad presses and releases a button, a frame apart.
+    protected static void Tap(string button, params int[] pads)
+    {
+        foreach (int pad in pads)
+        {
+            Do("pad " + pad + " press " + button, "wait 0.04", "pad " + pad + " release " + button, "wait 0.04");
+        }
+    }
+
     protected static GameManager Gm => Scenes.Game;
 
     protected static PlayerControls Player(int slot) => Gm._players[slot].GetComponent<PlayerControls>();

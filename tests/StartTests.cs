@@ -17,6 +17,17 @@ public class StartTests : Play
     }
 
     [Fact]
+    public void UnknownOrMalformedLinesGiveAnErrorAndPlayGoesOn()
+    {
+        foreach (string line in new[] { "jump", "pad 9 connect", "pad 1 press Z", "wait soon", "key", "click Nothing", "hover Nothing" })
+        {
+            Assert.StartsWith("error: ", Do(line));
+        }
+        Do("wait 1.5");
+        Assert.Equal(1, Engine.sceneIndex);
+    }
+
+    [Fact]
     public void PadsBringPlayersAndTakeThemAway()
     {
         Do("wait 1.5");
@@ -31,5 +42,80 @@ public class StartTests : Play
         Do("pad 2 connect", "wait 0.1");
         Assert.Contains("player Red: Mage", Do("show"));
         Assert.Equal(0, Engine.errors);
+    }
+}
+
+public class RoundTests : Play
+{
+    [Fact]
+    public void AllReadyStartsTheCountdownTheRoundAndItsEnd()
+    {
+        Game(2);
+        Do("click Play");
+        Tap("Y", 1);
+        Assert.True(Player(0)._isReady);
+        Assert.False(Find<SpriteRenderer>("ReadyButton").gameObject.activeSelf);
+        Do("wait 1");
+        Assert.False(Gm._isTimerStarted);
+        Tap("Y", 2);
+        Assert.Contains("image Canvas/StartTimerPanel/StartTimerSprite: 3", Do("show"));
+        Tap("Y", 1);
+        Assert.True(Player(0)._isReady);
+        Do("wait 1");
+        Assert.Contains("StartTimerSprite: 2", Do("show"));
+        Do("wait 1");
+        Assert.Contains("StartTimerSprite: 1", Do("show"));
+        Do("wait 1");
+        string running = Do("show");
+        Assert.Contains("round running", running);
+        Assert.DoesNotContain("StartTimerPanel", running);
+        Assert.False(Gm._ball.GetComponent<Rigidbody>().isKinematic);
+        Do("wait 1");
+        Assert.Contains("text Canvas/Hud/TimerText: 59", Do("show"));
+        Do("wait 59");
+        string ended = Do("show");
+        Assert.Contains("mode Menu, class mode Free, timer 0, round stopped", ended);
+        Assert.Contains("text Canvas/ScoreRecap/Title", ended);
+        Assert.Contains("text Canvas/MainMenu/ModeText", ended);
+        Assert.Contains("ready no", ended);
+        Assert.DoesNotContain("ready yes", ended);
+    }
+
+    [Fact]
+    public void SoundsAndMusicFollowTheRound()
+    {
+        Game(1);
+        Do("click Play");
+        Tap("Y", 1);
+        Assert.Contains("audio AudioManager/SoundSource: StartGame, pitch 1.00", Do("show"));
+        Do("wait 3");
+        Assert.Contains("audio AudioManager/MusicSource: CastleTheme, pitch 1.00", Do("show"));
+        Do("wait 30");
+        string lastHalfMinute = Do("show");
+        Assert.Contains("audio AudioManager/SoundSource: TimeLeft", lastHalfMinute);
+        Assert.Contains("audio AudioManager/MusicSource: CastleTheme, pitch 1.10", lastHalfMinute);
+        Do("wait 25");
+        Assert.Contains("audio AudioManager/SoundSource: BombEndChrono", Do("show"));
+        Do("wait 5");
+        string ended = Do("show");
+        Assert.Contains("audio AudioManager/SoundSource: EndOfGame", ended);
+        Assert.DoesNotContain("MusicSource", ended);
+    }
+
+    [Fact]
+    public void EscapeGoesBackToLoadingAndBackReloadsTheGame()
+    {
+        Game(1);
+        Do("key Escape", "wait 0.02");
+        Assert.Equal(0, Engine.sceneIndex);
+        Do("wait 1.5");
+        Assert.Equal(1, Engine.sceneIndex);
+        Do("wait 0.1");
+        Assert.Contains("player Blue: Hunter", Do("show"));
+        Do("pad 1 press Y", "wait 0.1");
+        Assert.True(Player(0)._isReady);
+        Do("pad 1 press Back", "wait 0.02", "pad 1 release Back", "wait 0.1");
+        Assert.False(Player(0)._isReady);
+        Assert.Contains("player Blue: Hunter", Do("show"));
     }
 }
