@@ -81,31 +81,16 @@ public static class Program
                     Engine.PressKey(Enum.Parse<KeyCode>(words[1]));
                     return "";
                 case "click":
-                    return Click(words[1]);
+                    return Use(words[1], Scenes.Clicks, name => Scenes.Clicks[name]());
                 case "slide":
-                case "type":
                 case "pick":
-                    if (!Scenes.Inputs.TryGetValue(words[1], out Action<string> input))
-                    {
-                        return "error: nothing named " + words[1] + " takes input here\n";
-                    }
-                    input(words[0] == "type" ? string.Join(" ", words.Skip(2)) : words[2]);
-                    return "";
+                    return Use(words[1], Scenes.Inputs, name => Scenes.Inputs[name](words[2]));
+                case "type":
+                    return Use(words[1], Scenes.Inputs, name => Scenes.Inputs[name](string.Join(" ", words.Skip(2))));
                 case "hover":
+                    return Use(words[1], Scenes.Tooltips, name => Scenes.Tooltips[name].ShowTooltip());
                 case "leave":
-                    if (!Scenes.Tooltips.TryGetValue(words[1], out Tooltip tooltip))
-                    {
-                        return "error: nothing named " + words[1] + " has a tooltip here\n";
-                    }
-                    if (words[0] == "hover")
-                    {
-                        tooltip.ShowTooltip();
-                    }
-                    else
-                    {
-                        tooltip.HideTooltip();
-                    }
-                    return "";
+                    return Use(words[1], Scenes.Tooltips, name => Scenes.Tooltips[name].HideTooltip());
                 case "wait":
                     Engine.Run(Number(words[1]));
                     return "";
@@ -121,16 +106,17 @@ public static class Program
 
     static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 
-    // A button is pressed only where it is shown and can be pressed.
-    static string Click(string name)
+    // A control is used only where it is shown and can be used; what the game's code throws is
+    // reported, as the Player does.
+    static string Use<T>(string name, Dictionary<string, T> kind, Action<string> use)
     {
-        foreach ((string buttonName, GameObject button) in Scenes.Buttons)
+        foreach ((string controlName, GameObject control) in Scenes.Controls)
         {
-            if (buttonName == name && button.activeInHierarchy && button.GetComponent<Button>().interactable)
+            if (controlName == name && kind.ContainsKey(name) && control.activeInHierarchy && control.GetComponent<Selectable>()?.interactable != false)
             {
                 try
                 {
-                    Scenes.Clicks[name]();
+                    use(name);
                 }
                 catch (Exception e)
                 {
@@ -139,7 +125,7 @@ public static class Program
                 return "";
             }
         }
-        return "error: no button " + name + " can be pressed now\n";
+        return "error: no " + name + " can be used now\n";
     }
 
     static string Name(Color color)

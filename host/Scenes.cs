@@ -20,7 +20,7 @@ public static class Scenes
     public static Dictionary<string, Action> Clicks = new Dictionary<string, Action>();
     public static Dictionary<string, Action<string>> Inputs = new Dictionary<string, Action<string>>();
     public static Dictionary<string, Tooltip> Tooltips = new Dictionary<string, Tooltip>();
-    public static List<(string, GameObject)> Buttons = new List<(string, GameObject)>();
+    public static List<(string, GameObject)> Controls = new List<(string, GameObject)>();
     public static GameManager Game;
 
     static GameObject Make(string name, Transform parent, params Type[] types)
@@ -52,7 +52,7 @@ public static class Scenes
         go.AddComponent<Button>();
         Label(name + "Label", go.transform, label);
         Clicks[name] = onClick;
-        Buttons.Add((name, go));
+        Controls.Add((name, go));
         return (RectTransform)go.transform;
     }
 
@@ -89,7 +89,7 @@ public static class Scenes
         Clicks = new Dictionary<string, Action>();
         Inputs = new Dictionary<string, Action<string>>();
         Tooltips = new Dictionary<string, Tooltip>();
-        Buttons = new List<(string, GameObject)>();
+        Controls = new List<(string, GameObject)>();
         Game = null;
         Camera();
     }
@@ -197,11 +197,13 @@ public static class Scenes
         GameObject slider = Ui("TimerSlider", menu);
         ui._timerSlider = slider.AddComponent<Slider>();
         ui._timerSlider.value = 2;
+        Controls.Add(("TimerSlider", slider));
         Inputs["TimerSlider"] = value => { ui._timerSlider.value = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture); ui.SetTimeFromSlider(); ui.SetAnyTimeTextFromSlider(timeText); };
 
         GameObject dropdown = Ui("ModeDropdown", menu);
         ui._gameModeDropdown = dropdown.AddComponent<Dropdown>();
         ui._gameModeDropdown.captionText = Label("ModeDropdownCaption", dropdown.transform, "Rumble");
+        Controls.Add(("ModeDropdown", dropdown));
         Inputs["ModeDropdown"] = option => { ui._gameModeDropdown.captionText.text = option; ui.SetGameModeFromDropdown(ui._gameModeDropdown); };
 
         ui._inputPlayerNames = new InputField[4];
@@ -209,6 +211,7 @@ public static class Scenes
         {
             int slot = i;
             ui._inputPlayerNames[i] = Ui("PlayerName" + (i + 1), menu).AddComponent<InputField>();
+            Controls.Add(("PlayerName" + (i + 1), ui._inputPlayerNames[i].gameObject));
             Inputs["PlayerName" + (i + 1)] = name => { ui._inputPlayerNames[slot].text = name; gm.ChangePlayerNames(slot); };
         }
 
@@ -221,6 +224,7 @@ public static class Scenes
             Tooltip hint = label.gameObject.AddComponent<Tooltip>();
             hint._tooltip = tooltip;
             Tooltips[label.name] = hint;
+            Controls.Add((label.name, label.gameObject));
         }
 
         RectTransform igMenu = (RectTransform)Ui("IgMenu", canvas).transform;
@@ -332,7 +336,7 @@ public static class Scenes
                 GameObject flag = At("Flag", goal.transform, side * 10.5f + across * 2.5f + new Vector3(0, 3, 0), typeof(MeshRenderer));
                 flag.tag = "Flag";
                 flag.GetComponent<MeshRenderer>().sharedMaterial = new Material(Arenas[a] + "Flag" + (g + 1));
-                At("GoalLight", goal.transform, side * 10 + new Vector3(0, 3, 0), typeof(Light));
+                At("GoalLight", goal.transform, side * 10 + new Vector3(0, 3, 0), typeof(Light)).GetComponent<Light>().enabled = false;
                 At("Doors", goal.transform, side * 10.5f, typeof(Animator));
                 GameObject blocker = At("Blocker", goal.transform, side * 10.5f);
                 goal.GetComponent<TerrainTrigger>()._myGoalBlocker = Box(blocker, new Vector3(0, 1, 0), Size(1), false);

@@ -78,8 +78,9 @@ public class Tooltip : MonoBehaviour
 
     public void HideTooltip()
     {
-        _tooltip.gameObject.SetActive(false);
-        // Cleared on hide so reopening the panel never shows a stale hint.
+        // Cleared on hide so reopening the panel never shows a stale hint; cleared before the panel
+        // is deactivated, since an inactive panel's Text can't be found.
         _tooltip.GetComponentInChildren<Text>().text = string.Empty;
+        _tooltip.gameObject.SetActive(false);
     }
 }

@@ -254,10 +254,10 @@ public class UIManager : MonoBehaviour
                 text.text = "Graveyard";
                 break;
             case 3:
-                text.text = "Pirate";
+                text.text = "Witch";
                 break;
             case 4:
-                text.text = "Witch";
+                text.text = "Pirate";
                 break;
             case 5:
                 text.text = "Beach";
@@ -294,10 +294,10 @@ public class UIManager : MonoBehaviour
                 text.text = "Graveyard";
                 break;
             case 5:
-                text.text = "Pirate";
+                text.text = "Witch";
                 break;
             case 6:
-                text.text = "Witch";
+                text.text = "Pirate";
                 break;
             case 7:
                 text.text = "Beach";
