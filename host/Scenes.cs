@@ -373,9 +373,12 @@ public static class Scenes
         Box(player, new Vector3(0, 1, 0), new Vector3(0.8f, 1.8f, 0.8f), false);
         PlayerControls pc = player.GetComponent<PlayerControls>();
         pc._arrow = arrow;
+        pc._arrowMass = 2;
         Make("Marker", player.transform, typeof(SpriteRenderer));
         pc._readyButton = At("ReadyButton", player.transform, new Vector3(0, 2.5f, 0), typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-        Make("AimLine", player.transform, typeof(LineRenderer)).GetComponent<LineRenderer>().enabled = false;
+        LineRenderer aimLine = Make("AimLine", player.transform, typeof(LineRenderer)).GetComponent<LineRenderer>();
+        aimLine.enabled = false;
+        aimLine.startWidth = aimLine.endWidth = 0.25f;
         Make("Trail", player.transform, typeof(TrailRenderer)).SetActive(false);
         Make("CustomisationCamera", player.transform, typeof(Camera)).SetActive(false);
         pc._stunedFX = Make("StunedFX", player.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
