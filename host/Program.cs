@@ -187,7 +187,7 @@ public static class Program
         {
             Light light = goal.GetComponentInChildren<Light>();
             o.AppendLine(string.Format("goal {0}: claimed {1}, owner {2}, light {3}, doors {4}", Path(goal.transform), YesNo(goal._isClaimed),
-                goal._isClaimed ? Scenes.Teams[(int)goal._teamIndex] : "none", light.enabled ? Name(light.color) : "off", goal.GetComponentInChildren<Animator>().GetBool("_isOpened") ? "open" : "shut"));
+                goal._isClaimed ? Scenes.Teams[(int)goal._teamIndex] : "none", Name(light.color) + (light.enabled ? " on" : " off"), goal.GetComponentInChildren<Animator>().GetBool("_isOpened") ? "open" : "shut"));
         }
         foreach (GameObject go in Engine.objects.Where(go => go.activeInHierarchy))
         {
