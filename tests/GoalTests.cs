@@ -41,10 +41,7 @@ public class GoalTests : Play
         Gm._ball.transform.position = side * 5 + new Vector3(0, 0.5f, 0);
         Gm._players[slot].transform.position = side * 3;
         Do("pad " + (slot + 1) + " stick " + side.x + " " + side.z);
-        for (int i = 0; i < 75 && !Gm._ball.GetComponent<Rigidbody>().isKinematic; i++)
-        {
-            Do("wait 0.02");
-        }
+        Until(() => Gm._ball.GetComponent<Rigidbody>().isKinematic, 1.5f);
         Do("pad " + (slot + 1) + " stick 0 0");
     }
 
@@ -220,5 +217,108 @@ public class GoalTests : Play
         Shoot(0, 2);
         Assert.Equal(PlayerControls._Class.Rogue, Player(0)._myClass);
         Assert.Equal(PlayerControls._Class.Rogue, Player(1)._myClass);
+    }
+}
+
+public class RecapTests : Play
+{
+    static string Text(string path) => Engine.objects.Find(go => go.name == path.Split('/')[1] && go.transform.parent.name == path.Split('/')[0]).GetComponent<Text>().text;
+
+    [Fact]
+    public void LiveRankingAndEndRecapWithHeldButtons()
+    {
+        Game(3);
+        Do("pick ModeDropdown Offense", "click TimePrevious");
+        Gm._players[0].transform.position = new Vector3(9, 0, 0);
+        Tap("X", 1);
+        Gm._players[2].transform.position = new Vector3(9, 0, 1);
+        Tap("X", 3);
+        Gm._players[1].transform.position = new Vector3(-9, 0, 0);
+        Tap("X", 2);
+        RectTransform[] rows = Gm._uiManager._liveScoreRecap._players;
+        Assert.False(rows[2].gameObject.activeSelf);
+        Tap("Y", 1);
+        Tap("Y", 2);
+        Tap("Y", 3);
+        Do("wait 3.2");
+        Gm._players[1].transform.position = new Vector3(-3, 0, 0);
+        Gm._ball.transform.position = new Vector3(-5, 0.5f, 0);
+        Do("pad 2 stick -1 0", "wait 1.2", "pad 2 stick 0 0");
+        Assert.Equal(0, rows[1].GetSiblingIndex());
+        Assert.Equal("3", Text("LiveScoreRecapRow2/Score"));
+
+        Until(() => Gm._uiManager._scoreRecap.gameObject.activeSelf, 40);
+        Assert.Equal("3", Text("ScoreRecapRow2/Score"));
+        Assert.Equal("1", Text("ScoreRecapRow2/Mage"));
+        Assert.Equal("0", Text("ScoreRecapRow1/Score"));
+        Assert.Equal("Restart (3...)", Text("Restart/RestartLabel"));
+        Assert.StartsWith("error", Do("click Restart"));
+        Do("wait 1");
+        Assert.Equal("Quit (2..)", Gm._uiManager._scoreRecap._quit.GetComponentInChildren<Text>().text);
+        Do("wait 1");
+        Assert.Equal("Restart (1.)", Text("Restart/RestartLabel"));
+        Do("wait 1");
+        Assert.Equal("Restart", Text("Restart/RestartLabel"));
+        Assert.Equal("Restart", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+        Do("click Restart");
+        Assert.False(Gm._uiManager._scoreRecap.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void LeaderLightAndMarkerFollowTheTopRow()
+    {
+        Game(1);
+        Do("pick ModeDropdown Offense", "click TimePrevious");
+        Gm._players[0].transform.position = new Vector3(9, 0, 0);
+        Tap("X", 1);
+        Tap("Y", 1);
+        Do("wait 3.2");
+        Light light = Find<Light>("LeaderLight");
+        Material marker = Find<MeshRenderer>("LeaderMarker").sharedMaterial;
+        Assert.Equal(Color.black, light.color);
+        Assert.Equal(new Color(1, 1, 1, 0.5f), marker.color);
+        Gm._players[0].transform.position = new Vector3(3, 0, 0);
+        Gm._ball.transform.position = new Vector3(5, 0.5f, 0);
+        Do("pad 1 stick 1 0", "wait 1.2", "pad 1 stick 0 0");
+        Assert.Equal(Color.blue, light.color);
+        Assert.Equal(new Color(0, 0, 1, 0.5f), marker.color);
+        Do("wait 32");
+        Assert.Equal(Color.black, light.color);
+        Assert.Equal(new Color(1, 1, 1, 0.5f), marker.color);
+    }
+
+    [Fact]
+    public void VolcanoBlastsTheBallAndPlayers()
+    {
+        Game(1);
+        for (int i = 0; i < 8; i++)
+        {
+            Do("click MapNext");
+        }
+        Assert.Equal("Volcano", Find<Text>("MapText").text);
+        ParticleSystem blast = Find<ParticleSystem>("VolcanoExplosion");
+        Gm._ball.transform.position = new Vector3(0, 2, 6);
+        Do("wait 0.6");
+        Assert.True(blast.isPlaying);
+        Assert.True(Gm._ball.GetComponent<Rigidbody>().velocity.y > 2);
+        Gm._players[0].transform.position = new Vector3(0, 0, 5);
+        Do("wait 0.02");
+        Assert.True(Gm._players[0].GetComponent<Rigidbody>().velocity.z < -2);
+    }
+
+    [Fact]
+    public void ScoringBannerNamesTheScorerForASecond()
+    {
+        Game(1);
+        Gm._scores[0] = 2;
+        Gm._uiManager.StartCoroutine(Gm._uiManager.DisplayScoringPlayer(0));
+        Assert.Contains("text Canvas/ScoringBanner/ScoringPlayer: Blue SCORES 2 !", Do("show"));
+        Assert.Equal(Color.blue, Find<Image>("ScoringBanner").color);
+        Assert.Contains("audio AudioManager/SoundSource: Goal", Do("show"));
+        Do("wait 1.02");
+        Assert.DoesNotContain("ScoringBanner", Do("show"));
+        Do("pick ModeDropdown Defense");
+        Gm._uiManager.StartCoroutine(Gm._uiManager.DisplayScoringPlayer(0));
+        Assert.Equal("Blue HAS 5 LIVES LEFT !", Gm._uiManager._scoringPlayer.text);
     }
 }

@@ -37,6 +37,15 @@ public abstract class Play
         }
     }
 
+    // Runs frames until the condition holds or the time is up.
+    protected static void Until(System.Func<bool> condition, float seconds)
+    {
+        for (int i = 0; i < seconds / Engine.Step && !condition(); i++)
+        {
+            Do("wait 0.02");
+        }
+    }
+
     protected static GameManager Gm => Scenes.Game;
 
     protected static PlayerControls Player(int slot) => Gm._players[slot].GetComponent<PlayerControls>();
