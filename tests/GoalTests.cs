@@ -161,7 +161,6 @@ public class GoalTests : Play
     public void BombGivesEverySlotAPointAndMovesTheGoal()
     {
         Mode("Bomb", 1);
-        Random.InitState(3);
         Ready(1);
         Assert.Equal(15, Gm._timer, 0);
         int open = System.Array.FindIndex(Gm._terrainManager._flags, flag => flag.GetComponent<TerrainTrigger>()._isClaimed);

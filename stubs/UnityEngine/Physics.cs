@@ -93,7 +93,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider;
-        public GameObject gameObject => collider.gameObject;
     }
 
     public struct Ray
@@ -106,7 +105,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public Vector3 point;
-        public float distance;
         public Transform transform => collider.attachedRigidbody != null ? collider.attachedRigidbody.transform : collider.transform;
     }
 
@@ -371,7 +369,7 @@ namespace UnityEngine
                 if (enter > 0 && enter <= exit && enter < nearest)
                 {
                     nearest = enter;
-                    hitInfo = new RaycastHit { collider = c, distance = enter, point = ray.origin + ray.direction * enter };
+                    hitInfo = new RaycastHit { collider = c, point = ray.origin + ray.direction * enter };
                 }
             }
             return nearest < float.MaxValue;

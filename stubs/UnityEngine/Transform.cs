@@ -14,7 +14,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public Transform parent { get => _parent; set => SetParent(value); }
-        public int childCount => children.Count;
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 

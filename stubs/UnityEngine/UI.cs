@@ -19,8 +19,7 @@ namespace UnityEngine.UI
 
     public class VertexHelper
     {
-        public int currentVertCount;
-        public void Clear() => currentVertCount = 0;
+        public void Clear() { }
     }
 
     public class Graphic : UIBehaviour
