@@ -38,8 +38,7 @@ public class ClassTests : Play
     {
         Game(1);
         Do("click ClassModeNext", "click Play");
-        Tap("Y", 1);
-        Do("wait 3.2");
+        Ready(1);
         Tap("LeftShoulder", 1);
         Expect(Player(0), PlayerControls._Class.Hunter, 3);
         Tap("Down", 1);

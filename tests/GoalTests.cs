@@ -8,22 +8,11 @@ public class GoalTests : Play
 
     static TerrainTrigger Goal(int goal) => Gm._terrainManager._flags[goal].GetComponent<TerrainTrigger>();
 
-    static string Text(string name) => Find<Text>(name).text;
-
     // The player stands in the goal's claim zone and taps a button.
     static void AtGoal(int slot, int goal, string button)
     {
         Gm._players[slot].transform.position = Sides[goal] * 9 + Vector3.right * 0.01f * slot;
         Tap(button, slot + 1);
-    }
-
-    static void Ready(int pads)
-    {
-        for (int pad = 1; pad <= pads; pad++)
-        {
-            Tap("Y", pad);
-        }
-        Do("wait 3.2");
     }
 
     // The player runs the ball from the middle of the arena toward the goal, until the ball is
@@ -99,7 +88,7 @@ public class GoalTests : Play
         Do("wait 1");
         Shoot(0, 2);
         Assert.Equal(1, Gm._scores[0]);
-        Assert.Equal("Blue : 1", Text("ScoreText1"));
+        Assert.Equal("Blue : 1", Label("ScoreText1"));
         Assert.Equal(1, Gm._scoresPerClass[0].x);
         Assert.Contains("goal Castle/Goal3: claimed no, owner none, light Blue off, doors open", Do("show"));
         Assert.Contains("audio AudioManager/SoundSource: Goal", Do("show"));
@@ -128,7 +117,7 @@ public class GoalTests : Play
         Shoot(1, 0);
         Assert.Equal(4, Gm._scores[0]);
         Assert.Equal(0, Gm._scores[1]);
-        Assert.Equal("Blue : 4", Text("ScoreText1"));
+        Assert.Equal("Blue : 4", Label("ScoreText1"));
         Assert.Equal(2, Gm._scoresPerClass[0].x);
     }
 
@@ -142,7 +131,7 @@ public class GoalTests : Play
         Assert.Equal(new[] { 5, 5, 5, 5 }, Gm._scores);
         Shoot(1, 0);
         Assert.Equal(new[] { 4, 5 }, new[] { Gm._scores[0], Gm._scores[1] });
-        Assert.Equal("Blue's Lives : 4", Text("ScoreText1"));
+        Assert.Equal("Blue's Lives : 4", Label("ScoreText1"));
         Do("wait 1");
         Shoot(0, 1);
         Assert.Equal(new[] { 5, 4 }, new[] { Gm._scores[0], Gm._scores[1] });
@@ -168,7 +157,7 @@ public class GoalTests : Play
         Do("wait 2");
         Shoot(0, open);
         Assert.Equal(new[] { 1, 1, 1, 1 }, Gm._scores);
-        Assert.Equal("Score : 1", Text("ScoreText3"));
+        Assert.Equal("Score : 1", Label("ScoreText3"));
         Assert.Equal(15, Gm._timer);
         Assert.Single(System.Array.FindAll(Gm._terrainManager._flags, flag => flag.GetComponent<TerrainTrigger>()._isClaimed));
     }
@@ -184,7 +173,7 @@ public class GoalTests : Play
         Do("wait 1");
         Shoot(0, open);
         Assert.Equal(1, Gm._scores[0]);
-        Assert.Equal("Blue : 1", Text("ScoreText1"));
+        Assert.Equal("Blue : 1", Label("ScoreText1"));
     }
 
     [Fact]
@@ -199,7 +188,7 @@ public class GoalTests : Play
         Do("wait 1");
         Shoot(0, 0);
         Assert.Equal(new[] { 0, 2, 0 }, new[] { Gm._scores[0], Gm._scores[1], Gm._scores[2] });
-        Assert.Equal("Score : 2", Text("ScoreText2"));
+        Assert.Equal("Score : 2", Label("ScoreText2"));
     }
 
     [Fact]
@@ -236,10 +225,7 @@ public class RecapTests : Play
         Tap("X", 2);
         RectTransform[] rows = Gm._uiManager._liveScoreRecap._players;
         Assert.False(rows[2].gameObject.activeSelf);
-        Tap("Y", 1);
-        Tap("Y", 2);
-        Tap("Y", 3);
-        Do("wait 3.2");
+        Ready(3);
         Gm._players[1].transform.position = new Vector3(-3, 0, 0);
         Gm._ball.transform.position = new Vector3(-5, 0.5f, 0);
         Do("pad 2 stick -1 0", "wait 1.2", "pad 2 stick 0 0");
@@ -270,8 +256,7 @@ public class RecapTests : Play
         Do("pick ModeDropdown Offense", "click TimePrevious");
         Gm._players[0].transform.position = new Vector3(9, 0, 0);
         Tap("X", 1);
-        Tap("Y", 1);
-        Do("wait 3.2");
+        Ready(1);
         Light light = Find<Light>("LeaderLight");
         Material marker = Find<MeshRenderer>("LeaderMarker").sharedMaterial;
         Assert.Equal(Color.black, light.color);
@@ -294,7 +279,7 @@ public class RecapTests : Play
         {
             Do("click MapNext");
         }
-        Assert.Equal("Volcano", Find<Text>("MapText").text);
+        Assert.Equal("Volcano", Label("MapText"));
         ParticleSystem blast = Find<ParticleSystem>("VolcanoExplosion");
         Gm._ball.transform.position = new Vector3(0, 2, 6);
         Do("wait 0.6");

@@ -6,8 +6,6 @@ using Xunit;
 
 public class MenuTests : Play
 {
-    static string Label(string name) => Find<Text>(name).text;
-
     [Fact]
     public void GameModeLabelsDropdownAndPlay()
     {

@@ -37,6 +37,18 @@ public abstract class Play
         }
     }
 
+    // Every pad from 1 to the given one readies up, and the countdown runs out.
+    protected static void Ready(int pads)
+    {
+        for (int pad = 1; pad <= pads; pad++)
+        {
+            Tap("Y", pad);
+        }
+        Do("wait 3.2");
+    }
+
+    protected static string Label(string name) => Find<UnityEngine.UI.Text>(name).text;
+
     // Runs frames until the condition holds or the time is up.
     protected static void Until(System.Func<bool> condition, float seconds)
     {

@@ -7,19 +7,6 @@ public class PlayerTests : Play
 
     static void Place(int slot, float x, float z) => Gm._players[slot].transform.position = new Vector3(x, 0, z);
 
-    static void Round()
-    {
-        Do("click Play");
-        for (int i = 0; i < 4; i++)
-        {
-            if (Gm._players[i] != null)
-            {
-                Do("pad " + (i + 1) + " press Y", "wait 0.04", "pad " + (i + 1) + " release Y");
-            }
-        }
-        Do("wait 4.5");
-    }
-
     [Fact]
     public void LeftStickMovesAndTurnsThePlayer()
     {
@@ -99,7 +86,9 @@ public class PlayerTests : Play
     public void MageBlastPushesOthersAndClaimsTheBallAgainWhileHeld()
     {
         Game(2);
-        Round();
+        Do("click Play");
+        Ready(2);
+        Do("wait 1.3");
         Place(1, 1.2f, 0);
         Place(0, 1.2f, 2.5f);
         Do("pad 2 press A", "wait 0.02");
