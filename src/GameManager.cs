@@ -369,6 +369,7 @@ public class GameManager : MonoBehaviour
         {
             // Clamped so the display never shows a negative value.
             _timer = 0;
+            _uiManager._timerText.text = _timer.ToString();
             _audioManager.PlaySound(_audioManager._endOfGameSound);
             StopCoroutine("GameModeTimer");
             _isGameStarted = false;

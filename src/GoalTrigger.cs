@@ -243,6 +243,7 @@ public class GoalTrigger : MonoBehaviour
                         _gameManager._uiManager._scoreRecap.UpdatePlayerScore((int)_theCollider.GetComponentInParent<BallTouch>()._touchedBy);
                         AddScorePerClass((int)_theCollider.GetComponentInParent<BallTouch>()._touchedBy);
                         StartCoroutine("LightUpGoal", (int)_theCollider.GetComponentInParent<BallTouch>()._touchedBy);
+                        _gameManager._audioManager.PlaySound(_gameManager._audioManager._goalSound);
 
                         if (_gameManager._classMode == GameManager._ClassMode.Automatic)
                         {
@@ -287,8 +288,8 @@ public class GoalTrigger : MonoBehaviour
                         }
                         else
                         {
-                            // This branch updates the recaps but not the scorer's score text.
                             _gameManager._scores[(int)_theCollider.GetComponentInParent<BallTouch>()._touchedBy]++;
+                            _gameManager._uiManager._scoreTexts[(int)_theCollider.GetComponentInParent<BallTouch>()._touchedBy].text = "Score : " + _gameManager._scores[(int)_theCollider.GetComponentInParent<BallTouch>()._touchedBy];
                             _gameManager._uiManager._liveScoreRecap.UpdatePlayerScore((int)_theCollider.GetComponentInParent<BallTouch>()._touchedBy);
                             _gameManager._uiManager._scoreRecap.UpdatePlayerScore((int)_theCollider.GetComponentInParent<BallTouch>()._touchedBy);
 

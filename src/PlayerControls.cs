@@ -170,7 +170,7 @@ public class PlayerControls : MonoBehaviour
                 }
 
                 // Class cycling and the D-pad run before the game starts in any class mode, and
-                // after the start only in CLASSIC mode.
+                // after the start only in Free mode.
                 if (_gameManager._classMode == GameManager._ClassMode.Free || !_gameManager._isGameStarted)
                 {
                     ButtonLTrigger(i);
@@ -749,7 +749,7 @@ public class PlayerControls : MonoBehaviour
 
         if (_gameManager._inputManager.Pressed(currDPadUp, prevDPadUp))
         {
-            // While customising, the D-pad changes looks; otherwise, in CLASSIC mode, it picks a
+            // While customising, the D-pad changes looks; otherwise, in Free mode, it picks a
             // class directly: up Hunter, right Mage, left Rogue, down Warrior.
             if (_isCustomizing)
             {

@@ -174,6 +174,7 @@ public class GoalTests : Play
         Shoot(0, open);
         Assert.Equal(1, Gm._scores[0]);
         Assert.Equal("Blue : 1", Label("ScoreText1"));
+        Assert.Contains("audio AudioManager/SoundSource: Goal", Do("show"));
     }
 
     [Fact]
@@ -185,6 +186,7 @@ public class GoalTests : Play
         Ready(3);
         Shoot(1, 0);
         Assert.Equal(new[] { 0, 1, 0 }, new[] { Gm._scores[0], Gm._scores[1], Gm._scores[2] });
+        Assert.Equal("Score : 1", Label("ScoreText2"));
         Do("wait 1");
         Shoot(0, 0);
         Assert.Equal(new[] { 0, 2, 0 }, new[] { Gm._scores[0], Gm._scores[1], Gm._scores[2] });

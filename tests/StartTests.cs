@@ -75,6 +75,7 @@ public class RoundTests : Play
         Do("wait 59");
         string ended = Do("show");
         Assert.Contains("mode Menu, class mode Free, timer 0, round stopped", ended);
+        Assert.Contains("text Canvas/Hud/TimerText: 0", ended);
         Assert.Contains("text Canvas/ScoreRecap/Title", ended);
         Assert.Contains("text Canvas/MainMenu/ModeText", ended);
         Assert.Contains("ready no", ended);
