@@ -105,7 +105,7 @@ public static class Scenes
     public static void BuildGame()
     {
         Clear();
-        new GameObject("EventSystem", typeof(EventSystem));
+        EventSystem eventSystem = new GameObject("EventSystem", typeof(EventSystem)).GetComponent<EventSystem>();
 
         GameObject managers = new GameObject("GameManager");
         GameManager gm = managers.AddComponent<GameManager>();
@@ -120,9 +120,18 @@ public static class Scenes
         gm._scoresPerClass = new Vector4[4];
 
         BuildAudio(gm);
-        BuildUi(gm, im);
+        BuildUi(gm, im, eventSystem);
 
         Box(new GameObject("Ground"), new Vector3(0, -0.5f, 0), new Vector3(40, 1, 40), false);
+        foreach (Vector3 side in Sides)
+        {
+            // Walls along the goal line, open only at the goal mouth that the blocker closes.
+            Vector3 across = new Vector3(Math.Abs(side.z), 0, Math.Abs(side.x));
+            foreach (int end in new[] { -1, 1 })
+            {
+                Box(At("Wall", null, side * 10.5f + across * end * 6.5f), new Vector3(0, 2, 0), new Vector3(Math.Abs(side.x), 4, Math.Abs(side.z)) + across * 9, false);
+            }
+        }
 
         GameObject ball = At("Ball", null, new Vector3(0, 0.5f, 0), typeof(Rigidbody), typeof(BallTouch));
         ball.tag = "Ball";
@@ -166,14 +175,14 @@ public static class Scenes
         am._mapThemes = Array.ConvertAll(Arenas, arena => new AudioClip(arena + "Theme", 120));
     }
 
-    static void BuildUi(GameManager gm, InputManager im)
+    static void BuildUi(GameManager gm, InputManager im, EventSystem eventSystem)
     {
         Transform canvas = Ui("Canvas", null).transform;
         UIManager ui = canvas.gameObject.AddComponent<UIManager>();
         gm._uiManager = ui;
         ui._gameManager = gm;
         ui._inputManager = im;
-        ui._eventSystem = EventSystem.current;
+        ui._eventSystem = eventSystem;
 
         RectTransform menu = (RectTransform)Ui("MainMenu", canvas).transform;
         ui._mainMenu = menu;
@@ -379,8 +388,6 @@ public static class Scenes
         LineRenderer aimLine = Make("AimLine", player.transform, typeof(LineRenderer)).GetComponent<LineRenderer>();
         aimLine.enabled = false;
         aimLine.startWidth = aimLine.endWidth = 0.25f;
-        Make("Trail", player.transform, typeof(TrailRenderer)).SetActive(false);
-        Make("CustomisationCamera", player.transform, typeof(Camera)).SetActive(false);
         pc._stunedFX = Make("StunedFX", player.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         pc._changeClassFX = Make("ChangeClassFX", player.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         pc._scoringFX = Make("ScoringFX", player.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
@@ -410,6 +417,11 @@ public static class Scenes
         custom._rightHandWeapons = new[] { Make(name + "RightWeapon1", model.transform), Make(name + "RightWeapon2", model.transform) };
         custom._leftHandWeapons = new[] { Make(name + "LeftWeapon1", model.transform), Make(name + "LeftWeapon2", model.transform) };
         Make("SpecialFX", model.transform, typeof(ParticleSystem)).SetActive(false);
+        Make("CustomisationCamera", model.transform, typeof(Camera)).SetActive(false);
+        if (playerClass == PlayerControls._Class.Rogue)
+        {
+            Make("Trail", model.transform, typeof(TrailRenderer)).SetActive(false);
+        }
         Engine.MakePrefab(model);
         return model.transform;
     }

@@ -28,6 +28,7 @@ public class ClassTests : Play
         Assert.Equal(Color.blue, trail.startColor);
         Tap("Down", 1);
         Expect(blue, PlayerControls._Class.Warrior, 5);
+        Assert.Null(blue.GetComponentInChildren<TrailRenderer>());
         Tap("Up", 1);
         Expect(blue, PlayerControls._Class.Hunter, 3);
         Assert.Single(GameObject.FindGameObjectsWithTag("Class"));
@@ -77,5 +78,11 @@ public class ClassTests : Play
         look = blue.GetComponentInChildren<CharacterCustomisation>();
         Assert.True(look._heads[1].activeSelf);
         Assert.Equal("HunterSkin3", look._bodyRenderer.sharedMaterial.name);
+
+        Tap("Start", 1);
+        Tap("LeftShoulder", 1);
+        Assert.False(blue._isCustomizing);
+        Assert.Null(blue.GetComponentInChildren<Camera>());
+        Assert.False(blue._myRigidBody.isKinematic);
     }
 }

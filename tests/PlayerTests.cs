@@ -22,6 +22,9 @@ public class PlayerTests : Play
         float x = blue.transform.position.x;
         Do("pad 1 stick 0.1 0", "wait 1");
         Assert.Equal(x, blue.transform.position.x, 2);
+        Do("pad 1 stick 1 0", "wait 4", "pad 1 stick 0 0");
+        Assert.InRange(blue.transform.position.x, 9, 10);
+        Assert.Equal(0, blue.transform.position.y, 1);
         Assert.False(blue._constantForce.enabled);
         blue.transform.position = new Vector3(0, 3, 0);
         Do("wait 0.02");
@@ -77,8 +80,9 @@ public class PlayerTests : Play
         Assert.Equal(PlayerControls._Class.Hunter, Player(1)._myClass);
         Place(1, 4, 0);
         Do("pad 2 stick -1 0", "wait 0.02", "pad 2 stick 0 0", "wait 0.5");
-        Tap("A", 2);
-        Do("wait 0.5");
+        Do("pad 1 press A", "pad 2 press A", "wait 0.1");
+        Assert.NotEqual(Player(0)._huntTarget.positions[1], Player(1)._huntTarget.positions[1]);
+        Do("pad 1 release A", "pad 2 release A", "wait 0.5");
         Assert.Equal(XInputDotNetPure.PlayerIndex.Two, Gm._ball.GetComponent<BallTouch>()._touchedBy);
     }
 
@@ -120,7 +124,7 @@ public class PlayerTests : Play
     }
 
     [Fact]
-    public void WarriorGrowsClaimsThBallAndPullsWhileHeld()
+    public void WarriorGrowsClaimsTheBallAndPullsWhileHeld()
     {
         Game(4);
         PlayerControls yellow = Player(3);
