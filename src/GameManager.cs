@@ -201,12 +201,17 @@ public class GameManager : MonoBehaviour
 
     public void SetClass(int playerIndex)
     {
-        // Visits every object tagged "Class", so the class, model and animator set last are the
-        // ones kept.
+        // Visits every object tagged "Class"; only the one under this player sets its class,
+        // model and animator, since other players' models carry the tag too.
         GameObject[] classTag = GameObject.FindGameObjectsWithTag("Class");
 
         foreach(GameObject go in classTag)
         {
+            if (go.transform.parent != _players[playerIndex].transform)
+            {
+                continue;
+            }
+
             if (go.name.Contains("Hunter"))
             {
                 _players[playerIndex].GetComponent<PlayerControls>()._myClass = PlayerControls._Class.Hunter;
@@ -510,7 +515,7 @@ public class GameManager : MonoBehaviour
             for (int i = 0; i < _scores.Length; i++)
             {
                 _scores[i] = 5;
-                _uiManager._scoreTexts[i].text = "Score";
+                _uiManager._scoreTexts[i].text = "Lives : " + _scores[i].ToString();
             }
         }
 

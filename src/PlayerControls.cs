@@ -237,9 +237,9 @@ public class PlayerControls : MonoBehaviour
             {
                 Vector3 _myLocalVel = transform.InverseTransformDirection(_myRigidBody.velocity);
 
-                _myLocalVel.x = Mathf.Clamp(_myLocalVel.x, _myLocalVel.x, 20);
-                _myLocalVel.y = Mathf.Clamp(_myLocalVel.y, _myLocalVel.y, 20);
-                _myLocalVel.z = Mathf.Clamp(_myLocalVel.z, _myLocalVel.z, 20);
+                _myLocalVel.x = Mathf.Clamp(_myLocalVel.x, -20, 20);
+                _myLocalVel.y = Mathf.Clamp(_myLocalVel.y, -20, 20);
+                _myLocalVel.z = Mathf.Clamp(_myLocalVel.z, -20, 20);
 
                 _myRigidBody.velocity = transform.TransformDirection(_myLocalVel);
             }

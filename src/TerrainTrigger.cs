@@ -183,8 +183,9 @@ public class TerrainTrigger : MonoBehaviour
                     if (collider.tag == "Player")
                     {
                         // Only a player still leading their own team (team index equals player
-                        // index) can claim. A player who joined another team must press B first.
-                        if (!_isClaimed && collider.GetComponent<PlayerControls>()._myPlayerIndex == collider.GetComponent<PlayerControls>()._myTeamIndex)
+                        // index) and holding no goal yet can claim. A player who joined another
+                        // team must press B first.
+                        if (!_isClaimed && !tempPlayerControls._hasClaimed && collider.GetComponent<PlayerControls>()._myPlayerIndex == collider.GetComponent<PlayerControls>()._myTeamIndex)
                         {
                             // The child GoalTrigger takes the owner's index alongside _teamIndex.
                             _teamIndex = tempPlayerControls._myPlayerIndex;

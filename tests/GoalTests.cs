@@ -52,6 +52,8 @@ public class GoalTests : Play
         Assert.Contains("text Castle/Goal2/Tutorial: Claim Goal", shown);
         Assert.Equal(Color.blue, Goal(0).GetComponentInChildren<MeshRenderer>().sharedMaterial.color);
         Assert.Equal(Color.blue, Goal(0).GetComponentInChildren<TextMesh>().color);
+        AtGoal(0, 2, "X");
+        Assert.False(Goal(2)._isClaimed);
         AtGoal(1, 0, "X");
         Assert.Contains("team Blue, ready no, stunned no, customising no, at (9.01, 0.00, 0.00), marker Blue", Do("show"));
         AtGoal(1, 1, "X");
@@ -129,6 +131,7 @@ public class GoalTests : Play
         AtGoal(1, 1, "X");
         Ready(2);
         Assert.Equal(new[] { 5, 5, 5, 5 }, Gm._scores);
+        Assert.Equal("Lives : 5", Label("ScoreText2"));
         Shoot(1, 0);
         Assert.Equal(new[] { 4, 5 }, new[] { Gm._scores[0], Gm._scores[1] });
         Assert.Equal("Blue's Lives : 4", Label("ScoreText1"));

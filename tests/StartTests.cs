@@ -41,6 +41,8 @@ public class StartTests : Play
         Assert.DoesNotContain("player Red", Do("show"));
         Do("pad 2 connect", "wait 0.1");
         Assert.Contains("player Red: Mage", Do("show"));
+        Gm.SetClass(0);
+        Assert.Equal(PlayerControls._Class.Hunter, Player(0)._myClass);
         Assert.Equal(0, Engine.errors);
     }
 }
